@@ -1,40 +1,29 @@
 using System;
-using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Xunit;
 
 namespace KRlMedioBD.Tests
 {
-    public class KRlMedioTests : IClassFixture<Server>, IDisposable
+    /// <summary>
+    /// Each test has a server of its own: Mono's listener can drop a connection that arrives while
+    /// an earlier session of the same server is closing.
+    /// </summary>
+    public class KRlMedioTests : IDisposable
     {
-        readonly Server server;
-        readonly List<KRlMedio> created = new List<KRlMedio>();
+        readonly Server server = new Server();
         object ownerData = "owner";
         object dataOut;
         string error;
         int count;
 
-        public KRlMedioTests(Server server)
-        {
-            this.server = server;
-        }
-
-        /// <summary>Closes every session a test opened: the server serves only a few at once.</summary>
         public void Dispose()
         {
-            created.ForEach(medio => medio.Dispose());
+            server.Dispose();
         }
 
-        KRlMedio Connect(Server to = null)
+        KRlMedio LoggedIn()
         {
-            var medio = (to ?? server).Connect();
-            created.Add(medio);
-            return medio;
-        }
-
-        KRlMedio LoggedIn(Server to = null)
-        {
-            var medio = Connect(to);
+            var medio = server.Connect();
             Assert.Equal(0, medio.ProgramLogin(new object[] { "admin" }, out dataOut, out error));
             return medio;
         }
@@ -42,9 +31,9 @@ namespace KRlMedioBD.Tests
         [Fact]
         public void ProgramLogin_AcceptsAUserAndRefusesAnEmptyOne()
         {
-            Assert.Equal(0, Connect().ProgramLogin(new object[] { "admin" }, out dataOut, out error));
+            Assert.Equal(0, server.Connect().ProgramLogin(new object[] { "admin" }, out dataOut, out error));
             Assert.Equal(new object[] { "admin" }, dataOut);
-            Assert.Equal(1, Connect().ProgramLogin(new object[] { "" }, out dataOut, out error));
+            Assert.Equal(1, server.Connect().ProgramLogin(new object[] { "" }, out dataOut, out error));
             Assert.Equal("Login refused: no user", error);
         }
 
@@ -176,7 +165,7 @@ namespace KRlMedioBD.Tests
         [Fact]
         public void ServerFaults_BecomeCOMExceptionsWithTheServerText()
         {
-            var medio = Connect();
+            var medio = server.Connect();
             Assert.Equal("No login has been accepted in this session", Assert.Throws<COMException>(() => medio.AS_GetProviderNames()).Message);
             Assert.Equal("Unknown provider: invoices", Assert.Throws<COMException>(() => LoggedIn().AS_GetParams("invoices", ref ownerData)).Message);
         }
@@ -184,18 +173,16 @@ namespace KRlMedioBD.Tests
         [Fact]
         public void AfterTheServerRestarts_CallsReconnectAndReplayTheLogin()
         {
-            using (var own = new Server())
-            {
-                var medio = LoggedIn(own);
-                own.Restart();
-                object parameters = new object[] { 1 };
-                Assert.Equal(new object[] { 1 }, medio.AS_GetRecords("customers", -1, out count, 0, "", ref parameters, ref ownerData));
-                own.Restart();
-                Assert.Equal(1, medio.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
-                own.Restart();
-                Assert.Throws<COMException>(() => medio.GenerarRMT(new object[] { 1 }));
-                medio.Dispose();
-            }
+            var medio = LoggedIn();
+            server.Restart();
+            object parameters = new object[] { 1 };
+            Assert.Equal(new object[] { 1 }, medio.AS_GetRecords("customers", -1, out count, 0, "", ref parameters, ref ownerData));
+            server.Restart();
+            Assert.Equal(1, medio.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            // GenerarRMT does not reconnect; Dispose after its failure must not throw.
+            server.Restart();
+            Assert.Throws<COMException>(() => medio.GenerarRMT(new object[] { 1 }));
+            medio.Dispose();
         }
     }
 }
