@@ -63,8 +63,9 @@ namespace KRlMedioBD
 
 
         /// <summary>
-        /// A communication failure or timeout triggers one reconnect and one retry. An exception
-        /// thrown by the retry leaves the method as it is, without being wrapped in a COMException.
+        /// A communication failure triggers one reconnect and one retry. An exception thrown by the
+        /// retry leaves the method as it is, without being wrapped in a COMException. A timeout is
+        /// reported with the inactivity message: the update may have reached the server.
         /// </summary>
         public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
         {
@@ -87,11 +88,9 @@ namespace KRlMedioBD
                 object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (result == null) ? DBNull.Value : result;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                object result = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (result == null) ? DBNull.Value : result;
+                throw new COMException(ex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -524,8 +523,9 @@ namespace KRlMedioBD
             }
         }
         /// <summary>
-        /// Retries once after a communication failure or timeout. The retry casts pDataIN again,
-        /// and its exceptions leave the method unwrapped.
+        /// Retries once after a communication failure. The retry casts pDataIN again, and its
+        /// exceptions leave the method unwrapped. A timeout is reported with the inactivity
+        /// message: the statement may have run on the server.
         /// </summary>
         public int EjecutarSQL(object pDataIN, out object pDataOUT, out string pStError)
         {
@@ -554,15 +554,9 @@ namespace KRlMedioBD
 
                 return result;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException ex)
             {
-                InicializaServer();
-                object[] _datos = (object[])pDataIN;
-                object[] _datos_out;
-                int result = com.EjecutarSQL(_datos, out _datos_out, out pStError);
-                pDataOUT = _datos_out;
-
-                return result;
+                throw new COMException(ex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

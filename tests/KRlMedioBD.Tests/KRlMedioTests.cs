@@ -15,6 +15,7 @@ namespace KRlMedioBD.Tests
         object dataOut;
         string error;
         int count;
+        const string Inactivity = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public void Dispose()
         {
@@ -171,14 +172,18 @@ namespace KRlMedioBD.Tests
         }
 
         [Fact]
-        public void AfterTheServerRestarts_CallsReconnectAndReplayTheLogin()
+        public void AfterTheServerRestarts_ReadsReconnectAndReplayTheLogin_UpdatesReportTheTimeout()
         {
             var medio = LoggedIn();
             server.Restart();
             object parameters = new object[] { 1 };
             Assert.Equal(new object[] { 1 }, medio.AS_GetRecords("customers", -1, out count, 0, "", ref parameters, ref ownerData));
+            // A statement or an update whose call timed out may have run on the server: it is not sent again.
             server.Restart();
-            Assert.Equal(1, medio.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
+            Assert.Equal("System.TimeoutException  " + Inactivity, Assert.Throws<COMException>(() => medio.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error)).Message);
+            medio = LoggedIn();
+            server.Restart();
+            Assert.Equal("System.TimeoutException" + Inactivity, Assert.Throws<COMException>(() => medio.AS_ApplyUpdates("customers", "delta", 0, out count, ref ownerData)).Message);
             // GenerarRMT does not reconnect; Dispose after its failure must not throw.
             server.Restart();
             Assert.Throws<COMException>(() => medio.GenerarRMT(new object[] { 1 }));
