@@ -46,12 +46,14 @@ namespace KRlMedioBD
 
         /// <summary>
         /// Stores both values so InicializaServer can rebuild the channel after a connection loss.
-        /// Any previous channel is replaced without being closed.
+        /// Any previous channel is aborted before it is replaced.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+                ((System.ServiceModel.IClientChannel)com).Abort();
             com =
                 new ServiceWrapper<ServiceReference.IKRlMedioWCF>(valueA, valueB)
                     .Channel;
