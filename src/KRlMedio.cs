@@ -26,16 +26,16 @@ namespace KRlMedioBD
         object g_data_in;
         object g_data_out;
         string g_Txterror;
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
         /// <summary>
-        /// Rebuilds the channel from the last address values and replays the last login input. It
+        /// Rebuilds the channel from the last host and port and replays the last login input. It
         /// needs Set_Appserver and ProgramLogin to have run at least once on this instance.
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // Only a result of 1 counts as a failed login here. ProgramLogin returns 0 on
             // communication or timeout errors, so a reconnect that cannot reach the server is not
@@ -45,17 +45,17 @@ namespace KRlMedioBD
         }
 
         /// <summary>
-        /// Stores both values so InicializaServer can rebuild the channel after a connection loss.
-        /// Any previous channel is aborted before it is replaced.
+        /// Stores the host and port so InicializaServer can rebuild the channel after a connection
+        /// loss. Any previous channel is aborted before it is replaced.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_host = host;
+            g_port = port;
             if (com != null)
                 ((System.ServiceModel.IClientChannel)com).Abort();
             com =
-                new ServiceWrapper<ServiceReference.IKRlMedioWCF>(valueA, valueB)
+                new ServiceWrapper<ServiceReference.IKRlMedioWCF>(host, port)
                     .Channel;
         }
 
