@@ -475,9 +475,7 @@ namespace KRlMedioBD
             try
             {
                 object[] _datos = (object[])pDataIN;
-                int result = com.GenerarRMT(_datos);
-
-                return result;
+                return com.GenerarRMT(_datos);
             }
             catch (System.ServiceModel.FaultException ex)
             {
