@@ -101,7 +101,7 @@ namespace KRlMedioBD
 
         }
         /// <summary>
-        /// Retries once after a communication failure or timeout, like AS_ApplyUpdates.
+        /// Retries once after a communication failure or a timeout.
         /// </summary>
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
